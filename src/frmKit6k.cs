@@ -797,7 +797,7 @@ namespace SoldaLin
 								case "SO":
 								case "DTR":
 								case "KIT5K":
-									AddToList(stringcommand_split[1] + "COMMAND IGNORED");
+									AddToList(stringcommand_split[0] + " COMMAND IGNORED");
 									break;
 								default:
 									AddToList("UNRECOGNIZED COMMAND: " + stringcommands[intcommandindex]);
