@@ -1200,7 +1200,7 @@ namespace SoldaLin
                 {
                     buttonsave.Enabled = false;
                     buttonpasteregistration.Enabled = false;
-                    buttonlicense.Enabled = false;
+                    buttonlicense.Enabled = true;
                     buttonfind.Enabled = false;
                     buttonedit.Enabled = false;
                     buttonfirst.Enabled = false;
@@ -2979,11 +2979,10 @@ namespace SoldaLin
                                 // The typed text is upper-cased, and matching is a case-sensitive
                                 // Contains. Matches only succeed against values that were stored
                                 // in upper case, which every save path on this form does. The
-                                // second test checks RegisteredComputerName, even though the
-                                // prompt mentions Company.
+                                // contact and the company are both searched, as the prompt says.
                                 if (
                                     dr["RegisteredUserName"].ToString().Contains(stringsearchfor)
-                                    || dr["RegisteredComputerName"].ToString().Contains(stringsearchfor)
+                                    || dr["CompanyName"].ToString().Contains(stringsearchfor)
                                     )
                                 {
                                     // Only the first match in descending CustomerID order is
