@@ -771,6 +771,7 @@ namespace SoldaLin
 										intcommandindex = intcommandcount;
 									}
 									break;
+								case "QUIT":
 								case "QU":
 								case "Q":
 								case "E":
