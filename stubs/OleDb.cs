@@ -58,7 +58,7 @@ namespace System.Data.OleDb
 			{
 				if (boolnew)
 				{
-					cmd.CommandText = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(OleDbConnection).Assembly.Location), "RegistrationData.sql"));
+					cmd.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RegistrationData.sql"));
 					cmd.ExecuteNonQuery();
 				}
 				var lsttables = new List<string>();
