@@ -184,4 +184,82 @@ public class Kit6kTests : FreshStart
 		Assert.DoesNotContain("WAIT COMMAND, SLEEP 1 SECOND", list);
 		if (commands == "COM 4") Assert.Contains("NO RESPONSE TO BANNER REQUEST, RETRYING PLEASE WAIT ", list);
 	}
+
+	/// <summary>
+	/// Serves the version file from 127.0.0.1 (404 when the text is null) while the action runs.
+	/// </summary>
+	private static void WithVersionFile(string version, Action<string> action)
+	{
+		var listener = new System.Net.HttpListener();
+		string url = "http://127.0.0.1:" + (18000 + new Random().Next(1000)) + "/";
+		listener.Prefixes.Add(url);
+		listener.Start();
+		listener.BeginGetContext(ar =>
+		{
+			var context = listener.EndGetContext(ar);
+			context.Response.StatusCode = version == null ? 404 : 200;
+			byte[] body = System.Text.Encoding.ASCII.GetBytes(version ?? "");
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
+		}, null);
+		try { action(url + "SupportDocs/kit6k-version.txt"); }
+		finally { listener.Close(); }
+	}
+
+	[Theory]
+	[InlineData("1.3.0.0", true)]
+	[InlineData("1.0.0.1", true)]
+	[InlineData("1.0.0.0", false)]
+	[InlineData("0.9.9.9", false)]
+	[InlineData("not a version", false)]
+	[InlineData(null, false)]
+	public void UpdateIsFoundOnlyForANewerVersion(string remote, bool found)
+	{
+		var kit = Start();
+		bool shutdown = false;
+		WithVersionFile(remote, url => Assert.Equal(found, kit.CheckForApplicationUpdate(true, url, "", ref shutdown)));
+		Assert.False(shutdown);
+	}
+
+	[Fact]
+	public void DownloadingAnUpdateOpensTheInstallerAndShutsDown()
+	{
+		string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
+		Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
+		string log = Path.Combine(Scratch, "iexplore.log");
+		Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+		var kit = Start();
+		bool shutdown = false;
+		using (var dialogs = new Dialogs("Yes"))
+		{
+			WithVersionFile("1.3.0.0", url => Assert.True(kit.CheckForApplicationUpdate(false, url, "http://updates.example/SupportDocs/kit6k-setup.", ref shutdown)));
+			Assert.Contains("newer version", dialogs.Seen.Single());
+		}
+		Assert.True(shutdown);
+		for (int i = 0; i < 50 && !File.Exists(log); i++) System.Threading.Thread.Sleep(100);
+		Assert.Equal("http://updates.example/SupportDocs/kit6k-setup.1.3.0.0.msi", File.ReadAllText(log).Trim());
+	}
+
+	[Theory]
+	[InlineData(null, false, true)]
+	[InlineData(null, true, false)]
+	[InlineData(72, false, false)]
+	[InlineData(192, false, true)]
+	public void StartupCheckRunsWhenTheLastCheckIsMissingOrOverAWeekOld(int? hoursago, bool skipflag, bool checks)
+	{
+		if (hoursago.HasValue) clsApplicationFunctions.SaveAppSetting("LastUpdateCheck", DateTime.Now.AddHours(-hoursago.Value).ToString());
+		if (skipflag) File.WriteAllText(clsApplicationFunctions.GetApplicationDataFolderPath() + "skipautoupdate.flagfile", "");
+		string before = clsApplicationFunctions.GetAppSetting("LastUpdateCheck", "");
+		var kit = Start();
+		using (var dialogs = new Dialogs())
+		{
+			Reflect.Call(kit, "frmKit6k_Activated", kit, EventArgs.Empty);
+			Assert.Empty(dialogs.Seen);
+		}
+		string after = clsApplicationFunctions.GetAppSetting("LastUpdateCheck", "");
+		if (checks) Assert.True(DateTime.Now - DateTime.Parse(after) < TimeSpan.FromMinutes(1));
+		else Assert.Equal(before, after);
+		Assert.True(Reflect.Get<Button>(kit, "buttonrun").Enabled);
+		Assert.False(Reflect.Get<Label>(kit, "label_updateavailable").Visible);
+	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -305,5 +306,112 @@ public class RegistrationAdminTests : RegistrationFixture
 		Assert.False(Check(form, "checkaddress").Checked);
 		Assert.True(Check(form, "checkfax").Checked);
 		Assert.Equal(16, Box(form, "textcode").Text.Length);
+	}
+}
+
+public class RegistrationMailAndPrintTests : RegistrationFixture
+{
+	[Fact]
+	public void UserRequestIsMailedAndMarkedSent()
+	{
+		var form = Open();
+		Fill(form, "JANE DOE", "ACME");
+		Check(form, "checkemail").Checked = true;
+		using (var mail = new MailCatcher())
+		using (var dialogs = new Dialogs("Yes", "OK"))
+		{
+			Reflect.Click(form, "buttonsave");
+			Assert.Contains("has been sent successfully", dialogs.Seen.Last());
+			string message = mail.Messages.Single();
+			Assert.Contains("Subject: SD Database Utility Registration - JANE DOE (ACME)", message);
+			Assert.Contains("sddatabase@vendor.example", message);
+			Assert.Contains("SD DATABASE UTILITY SINGLE-USER REGISTRATION REQUEST", message);
+			Assert.Contains("Contact:  JANE DOE", message);
+		}
+		Assert.Equal("2", Stored().stringstatus);
+	}
+
+	[Theory]
+	[InlineData("SD Database Utility", "An error occurred while sending")]
+	[InlineData("Other Product", "Unknown Product: Other Product")]
+	public void RequestThatCannotBeMailedIsReported(string product, string report)
+	{
+		var form = Open(product);
+		Fill(form, "JANE DOE", "ACME");
+		Check(form, "checkemail").Checked = true;
+		using (var dialogs = new Dialogs("Yes", "OK"))
+		{
+			Reflect.Click(form, "buttonsave");
+			Assert.Contains(report, dialogs.Seen.Last());
+		}
+	}
+
+	[Fact]
+	public void LicenseIsMailedToTheCustomerWithACopyAndPrinted()
+	{
+		File.WriteAllText(clsApplicationFunctions.GetApplicationDataFolderPath() + "regadmin.flagfile", "");
+		var form = Open();
+		Reflect.Click(form, "buttonlicense");
+		Fill(form, "JANE DOE", "ACME");
+		Box(form, "textapproved").Text = "ADMIN";
+		Box(form, "textcomputer").Text = "PC-JANE";
+		Check(form, "checkemail").Checked = true;
+		string code = Box(form, "textcode").Text;
+		var pages = new List<Bitmap>();
+		var more = new List<bool>();
+		Func<string, string> answer = seen =>
+		{
+			if (!seen.StartsWith("Print:")) return seen.Contains("Do you want") ? "Yes" : "OK";
+			// The letter is drawn as the print dialog's printer would draw it: a page six lines
+			// high, then the rest.
+			var font = Reflect.Get<Font>(form, "fprint");
+			foreach (int height in new[] { 6, 100 })
+			{
+				var page = new Bitmap(850, 1100);
+				using (Graphics g = Graphics.FromImage(page))
+				{
+					g.Clear(Color.White);
+					var args = new System.Drawing.Printing.PrintPageEventArgs(g, new Rectangle(50, 50, 750, (int)(height * font.GetHeight(g)) - 1), new Rectangle(0, 0, 850, 1100), null);
+					Reflect.Call(form, "printDocument1_PrintPage", form, args);
+					more.Add(args.HasMorePages);
+				}
+				pages.Add(page);
+			}
+			return "Cancel";
+		};
+		using (var mail = new MailCatcher())
+		using (var dialogs = new Dialogs(answer))
+		{
+			Reflect.Click(form, "buttonsave");
+			Assert.Equal(2, mail.Messages.Count);
+			Assert.Contains("To: jane@customer.example", mail.Messages[0]);
+			Assert.Contains("Subject: SD Database Utility License", mail.Messages[0]);
+			Assert.Contains("License Code:  " + code, mail.Messages[0]);
+			Assert.Contains("To: sddatabase@vendor.example", mail.Messages[1]);
+			Assert.Contains("Subject: SD Database Utility License Sent as Requested", mail.Messages[1]);
+			Assert.Contains("License Code:  " + code, mail.Messages[1]);
+			Assert.Contains("Print:", dialogs.Seen.Last());
+		}
+		Assert.Equal(new[] { true, false }, more);
+		Assert.Equal(6, TextLines(pages[0]));
+		Assert.True(TextLines(pages[1]) > 20);
+		Assert.Equal("JANE DOE/1 of 1 records", Box(form, "textname").Text + "/" + Reflect.Get<Label>(form, "labelrecordnumber").Text);
+	}
+
+	/// <summary>
+	/// The number of bands of rows with ink in them: one a line of text.
+	/// </summary>
+	private static int TextLines(Bitmap page)
+	{
+		int bands = 0;
+		bool inband = false;
+		for (int y = 0; y < page.Height; y++)
+		{
+			bool ink = false;
+			for (int x = 0; x < page.Width && !ink; x += 1) ink = page.GetPixel(x, y).R < 128;
+			if (ink && !inband) bands++;
+			inband = ink;
+		}
+		return bands;
 	}
 }
