@@ -133,7 +133,7 @@ namespace System.Data.OleDb
 				if (value is string && connection.yesnocolumns.Contains(kvp.Key))
 				{
 					string stringvalue = ((string)value).Trim().ToUpper();
-					value = (stringvalue == "YES" || stringvalue == "TRUE" || (stringvalue != "" && stringvalue != "0" && stringvalue != "NO" && stringvalue != "FALSE")) ? -1 : 0;
+					value = (stringvalue == "" || stringvalue == "0" || stringvalue == "NO" || stringvalue == "FALSE") ? 0 : -1;
 				}
 				cmd.Parameters.Add(new SqliteParameter { Value = value });
 			}
