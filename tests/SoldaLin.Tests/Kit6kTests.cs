@@ -26,9 +26,9 @@ public class Kit6kTests : FreshStart
 	}
 
 	/// <summary>
-	/// Types the file name into the box and presses Run, answering the dialogs the run raises.
+	/// Types the file name into the box and presses Run.
 	/// </summary>
-	private static string[] Run(frmKit6k kit, string file, Dialogs dialogs)
+	private static string[] Run(frmKit6k kit, string file)
 	{
 		Reflect.Get<ComboBox>(kit, "comboBoxCMDfilename").Text = file;
 		Reflect.Call(kit, "buttonrun_Click", null, EventArgs.Empty);
@@ -63,9 +63,9 @@ public class Kit6kTests : FreshStart
 			for (int i = 1; i <= 32; i++)
 			{
 				File.WriteAllText("F" + i + ".CMD", "");
-				Run(kit, "F" + i + ".CMD", dialogs);
+				Run(kit, "F" + i + ".CMD");
 			}
-			Run(kit, "F5.CMD", dialogs);
+			Run(kit, "F5.CMD");
 			Assert.Empty(dialogs.Seen);
 		}
 		string[] expected = new[] { "F5.CMD" }.Concat(Enumerable.Range(1, 32).Reverse().Where(i => i != 5).Take(29).Select(i => "F" + i + ".CMD")).ToArray();
@@ -84,8 +84,8 @@ public class Kit6kTests : FreshStart
 		using (var dialogs = new Dialogs())
 		{
 			int before = List(kit).Length;
-			Assert.Equal(before, Run(kit, "", dialogs).Length);
-			Assert.Equal("UNABLE TO LOCATE 'NOPE.CMD'", Run(kit, "nope.cmd", dialogs).Last());
+			Assert.Equal(before, Run(kit, "").Length);
+			Assert.Equal("UNABLE TO LOCATE 'NOPE.CMD'", Run(kit, "nope.cmd").Last());
 			Assert.Empty(dialogs.Seen);
 		}
 		Assert.Equal("", clsApplicationFunctions.GetAppSetting("LastFile", ""));
@@ -99,7 +99,7 @@ public class Kit6kTests : FreshStart
 		string[] list;
 		using (var dialogs = new Dialogs())
 		{
-			list = Run(kit, "list.cmd", dialogs);
+			list = Run(kit, "list.cmd");
 			Assert.Empty(dialogs.Seen);
 		}
 		Assert.Contains("LIST.CMD HAS 2 COMMANDS ...", list);
@@ -118,7 +118,7 @@ public class Kit6kTests : FreshStart
 		bool closedwhilebusy = true;
 		using (var dialogs = new Dialogs(seen => { kit.Close(); closedwhilebusy = kit.IsDisposed || !kit.Visible; return "OK"; }))
 		{
-			Run(kit, "BAD.CMD", dialogs);
+			Run(kit, "BAD.CMD");
 			Assert.Single(dialogs.Seen);
 		}
 		Assert.False(closedwhilebusy);
@@ -135,7 +135,7 @@ public class Kit6kTests : FreshStart
 		string[] list;
 		using (var dialogs = new Dialogs())
 		{
-			list = Run(kit, "DEMO.CMD", dialogs);
+			list = Run(kit, "DEMO.CMD");
 			Assert.Empty(dialogs.Seen);
 		}
 		Assert.Contains("KIT6K CONTROLLER READY", list);
@@ -158,7 +158,7 @@ public class Kit6kTests : FreshStart
 		var kit = Start();
 		using (var dialogs = new Dialogs())
 		{
-			Assert.Contains("LOADED 2 RECORDS, 4 DATA BYTES, 1 CHECKSUM ERRORS", Run(kit, "BADSUM.CMD", dialogs));
+			Assert.Contains("LOADED 2 RECORDS, 4 DATA BYTES, 1 CHECKSUM ERRORS", Run(kit, "BADSUM.CMD"));
 		}
 	}
 
@@ -177,7 +177,7 @@ public class Kit6kTests : FreshStart
 		string[] list;
 		using (var dialogs = new Dialogs(answer))
 		{
-			list = Run(kit, "STOP.CMD", dialogs);
+			list = Run(kit, "STOP.CMD");
 			Assert.Single(dialogs.Seen);
 		}
 		Assert.Equal(lastline, list[list.Length - 4]);
