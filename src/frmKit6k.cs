@@ -288,8 +288,9 @@ namespace SoldaLin
 
 		/// <summary>
 		/// Fills stringcommands from index 1 up, skipping blank lines and trimming the rest. Index
-		/// 0 is never used, so at most 99 commands fit in the 100 slots. intcommandcount is not
-		/// reset here; DoProgram zeroes it first. The result is always false.
+		/// 0 is never used, so at most 99 commands fit in the 100 slots; a 100th stops the reading
+		/// with an error, and the count stays at the commands read. intcommandcount is not reset
+		/// here; DoProgram zeroes it first. The result is always false.
 		/// </summary>
 		public bool ReadAllLinesFromCMDFile()
 		{
@@ -306,8 +307,8 @@ namespace SoldaLin
 						stringinputline = sr.ReadLine();
 						if ((stringinputline.Trim().Length > 0))
 						{
+							stringcommands[intcommandcount + 1] = stringinputline.Trim();
 							intcommandcount++;
-							stringcommands[intcommandcount] = stringinputline.Trim();
 						}
 					}
 
@@ -391,6 +392,7 @@ namespace SoldaLin
 				string stringTargetedPort = "";
 				stringTargetedPort = "Error Opening Port " + sspport.PortName.ToString();
 				clsDebugFunctions.LineOut("OpenSerialPort() " + stringTargetedPort, ex);
+				throw;
 			}
 		}
 
@@ -787,7 +789,7 @@ namespace SoldaLin
 								case "SP":
 									// The port is always opened at 57600 in OpenSerialPort, so SP
 									// commands have no effect.
-									AddToList("BAUD RATE COMMAND IGNORED (FIXED AT 57600): " + stringcommand_split[1]);
+									AddToList("BAUD RATE COMMAND IGNORED (FIXED AT 57600): " + stringcommands[intcommandindex].Substring(stringcommand_split[0].Length).Trim());
 									break;
 								case "RUN":
 								case "DIR":
@@ -901,6 +903,7 @@ namespace SoldaLin
 		{
 			bool boolretval = false;
 			string stringurl = stringversionfile;
+			System.Net.HttpWebResponse objResponse = null;
 			try
 			{
 				// The check time is saved before the request, so a failed check still waits
@@ -913,7 +916,7 @@ namespace SoldaLin
 				var objRequest = System.Net.WebRequest.Create(objUri);
 				objRequest.Credentials = System.Net.CredentialCache.DefaultCredentials;
 
-				var objResponse = (System.Net.HttpWebResponse)objRequest.GetResponse();
+				objResponse = (System.Net.HttpWebResponse)objRequest.GetResponse();
 
 				//.. make sure all went well
 				if ((objResponse.StatusDescription.ToLower().CompareTo("ok") != 0))
@@ -1023,6 +1026,14 @@ namespace SoldaLin
 					clsDebugFunctions.LineOut("CheckForApplicationUpdate, stringversionfile = " + stringversionfile + "\r\nstringinstallfile = " + stringinstallfile, ex);
 				}
 				boolretval = false;
+			}
+			finally
+			{
+				// Also on an early return or a version file that cannot be parsed.
+				if ((objResponse != null))
+				{
+					objResponse.Close();
+				}
 			}
 
 			return (boolretval);

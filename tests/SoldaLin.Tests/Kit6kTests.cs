@@ -129,7 +129,7 @@ public class Kit6kTests : FreshStart
 	[Fact]
 	public void CmdFileRunsEveryCommandAgainstTheController()
 	{
-		File.WriteAllText("DEMO.CMD", "COM 3\r\nMCON 1000\r\nFILL 00\r\nLOAD DEMO.HEX\r\nCLS\r\nWAIT\r\nQUIT\r\nMCON 2000\r\n");
+		File.WriteAllText("DEMO.CMD", "COM 3\r\nMCON 1000\r\nFILL 00\r\nLOAD DEMO.HEX\r\nCLS\r\nSP\r\nWAIT\r\nQUIT\r\nMCON 2000\r\n");
 		File.WriteAllText("DEMO.HEX", ":10000000000102030405060708090A0B0C0D0E0F78\r\n\r\n:0400100010111213A6\r\n:00000001FF\r\n");
 		var kit = Start();
 		string[] list;
@@ -144,9 +144,10 @@ public class Kit6kTests : FreshStart
 		Assert.Contains("WRITING DEMO.HEX LINE# 3", list);
 		Assert.Contains("LOADED 3 RECORDS, 20 DATA BYTES, CHECKSUMS OK", list);
 		Assert.Contains("CLS COMMAND IGNORED", list);
+		Assert.Contains("BAUD RATE COMMAND IGNORED (FIXED AT 57600): ", list);
 		Assert.Contains("WAIT COMMAND, SLEEP 1 SECOND", list);
 		Assert.Contains("QUIT COMMAND, IGNORE ALL REMAINING COMMANDS", list);
-		Assert.DoesNotContain("EXECUTING COMMAND # 8 :  MCON 2000", list);
+		Assert.DoesNotContain("EXECUTING COMMAND # 9 :  MCON 2000", list);
 		Assert.Equal("PROCESSING COMPLETE", list[list.Length - 2]);
 	}
 
