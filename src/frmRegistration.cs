@@ -2441,8 +2441,8 @@ namespace SoldaLin
         //---------------------------------------------------------------------------------------
         private void BuildLicenseTextFileFromScreen(bool boolforregadmin, ref string stringfile)
         {
-            // Each call creates a new temporary file, and this method never deletes it. The path
-            // is returned through stringfile for sending or printing.
+            // Each call creates a new temporary file. The path is returned through stringfile for
+            // sending or printing, and SendEMail or PrintLicense deletes the file when done.
             string stringfilename = Path.GetTempFileName();
             StreamWriter sw = new StreamWriter(stringfilename);
             string stringout = "";
@@ -2690,7 +2690,7 @@ namespace SoldaLin
             // The reader and font are kept in fields because printDocument1_PrintPage draws from
             // them on each page. They must be set before Print is called.
             srprint = new StreamReader(stringfile);
-            fprint = new System.Drawing.Font("CourierNew", 10);
+            fprint = new System.Drawing.Font("Courier New", 10);
             try
             {
                 PrintDialog pd = new PrintDialog();
@@ -2704,14 +2704,18 @@ namespace SoldaLin
                 {
                     printDocument1.Print();
                 }
-
-                // The reader is only closed on the normal path. If the dialog or printing throws,
-                // the catch block reports the error but leaves the file open.
-                srprint.Close();
             }
             catch (Exception theException)
             {
                 clsDebugFunctions.MsgOut("PrintLicense", "stringfile = " + stringfile, theException);
+            }
+            finally
+            {
+                // The reader, the font and the file are released also when the dialog or
+                // printing throws.
+                srprint.Close();
+                fprint.Dispose();
+                File.Delete(stringfile);
             }
         }
 
@@ -2739,6 +2743,7 @@ namespace SoldaLin
                     }
                     sr.Close();
                 }
+                File.Delete(stringfile);
                 stringsave.Replace("\n", "\n<br>");
 
                 string stringfromemail = "";
