@@ -292,6 +292,7 @@ public class RegistrationAdminTests : RegistrationFixture
 		object[] args = { false, "" };
 		Reflect.Call(user, "BuildLicenseTextFileFromScreen", args);
 		Clipboard.SetText(File.ReadAllText((string)args[1]).Replace("\n", "\r\n"));
+		File.Delete((string)args[1]);
 		File.WriteAllText(FlagFile, "");
 
 		var form = Open();
