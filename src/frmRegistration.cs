@@ -2045,56 +2045,56 @@ namespace SoldaLin
                     // is updated.
                     if (boolupdate == false)
                     {
-                        cmd.Parameters.AddWithValue("RegisteredComputerName", textcomputer.Text.ToString().ToUpper());
-                        cmd.Parameters.AddWithValue("RegistrationDate", textdate.Text.ToString().ToUpper());
-                        cmd.Parameters.AddWithValue("LicenseCode", textcode.Text.ToString().ToUpper());
+                        cmd.Parameters.AddWithValue("RegisteredComputerName", textcomputer.Text.ToUpper());
+                        cmd.Parameters.AddWithValue("RegistrationDate", textdate.Text.ToUpper());
+                        cmd.Parameters.AddWithValue("LicenseCode", textcode.Text.ToUpper());
                         // The product name is stored in upper case. The count and browse queries
                         // compare ProductName with stringproduct as given.
-                        cmd.Parameters.AddWithValue("ProductName", stringproduct.ToString().ToUpper());
+                        cmd.Parameters.AddWithValue("ProductName", stringproduct.ToUpper());
                     }
 
-                    cmd.Parameters.AddWithValue("RegisteredUserName", textname.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("CompanyName", textcompany.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("PhoneNumber", textphone.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("FaxNumber", textfax.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("EmailAddress", textemail.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingAddress1", textmailaddress1.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingAddress2", textmailaddress2.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingAddress3", textmailaddress3.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingCity", textmailcity.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingState", textmailstate.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingZip", textmailzip.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("MailingCountry", textmailcountry.Text.ToString().ToUpper());
+                    cmd.Parameters.AddWithValue("RegisteredUserName", textname.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("CompanyName", textcompany.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("PhoneNumber", textphone.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("FaxNumber", textfax.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("EmailAddress", textemail.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingAddress1", textmailaddress1.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingAddress2", textmailaddress2.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingAddress3", textmailaddress3.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingCity", textmailcity.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingState", textmailstate.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingZip", textmailzip.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("MailingCountry", textmailcountry.Text.ToUpper());
                     // The flag values come from BoolToYesNoString and go into columns that
                     // DisplayScreenFromDataReader later reads back as "True" or "False".
                     cmd.Parameters.AddWithValue("boolMailingIsShipping", clsStringFunctions.BoolToYesNoString(checkaddress.Checked));
-                    cmd.Parameters.AddWithValue("ShippingAddress1", textshipaddress1.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("ShippingAddress2", textshipaddress2.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("ShippingAddress3", textshipaddress3.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("ShippingCity", textshipcity.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("ShippingState", textshipstate.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("ShippingZip", textshipzip.Text.ToString().ToUpper());
-                    cmd.Parameters.AddWithValue("ShippingCountry", textshipcountry.Text.ToString().ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingAddress1", textshipaddress1.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingAddress2", textshipaddress2.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingAddress3", textshipaddress3.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingCity", textshipcity.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingState", textshipstate.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingZip", textshipzip.Text.ToUpper());
+                    cmd.Parameters.AddWithValue("ShippingCountry", textshipcountry.Text.ToUpper());
                     cmd.Parameters.AddWithValue("boolRegisterByEmail", clsStringFunctions.BoolToYesNoString(checkemail.Checked));
                     cmd.Parameters.AddWithValue("boolRegisterByFax", clsStringFunctions.BoolToYesNoString(checkfax.Checked));
                     // Registration by phone is always stored as "0". This form has no control for
                     // it.
                     cmd.Parameters.AddWithValue("boolRegisterByPhone", "0");
-                    cmd.Parameters.AddWithValue("LicenseApprovedBy", textapproved.Text.ToString().ToUpper());
+                    cmd.Parameters.AddWithValue("LicenseApprovedBy", textapproved.Text.ToUpper());
                     if (boolupdate == false)
                     {
                         // Notes are overwritten on every save with a "Created" stamp or an
                         // "Updated" stamp and this computer's name. Earlier notes are not kept.
                         cmd.Parameters.AddWithValue("Notes", "Created " + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss tt")
-                            + " on " + clsApplicationFunctions.GetThisComputerName().ToString());
+                            + " on " + clsApplicationFunctions.GetThisComputerName());
                     }
                     else
                     {
                         cmd.Parameters.AddWithValue("Notes", "Updated " + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss tt")
-                            + " on " + clsApplicationFunctions.GetThisComputerName().ToString());
+                            + " on " + clsApplicationFunctions.GetThisComputerName());
                         // CustomerID must be added last, because it fills the final "?" in the
                         // WHERE clause of the UPDATE statement.
-                        cmd.Parameters.AddWithValue("CustomerID", textcustomerid.Text.ToString());
+                        cmd.Parameters.AddWithValue("CustomerID", textcustomerid.Text);
                     }
 
                     cmd.ExecuteNonQuery();
@@ -2121,15 +2121,15 @@ namespace SoldaLin
         private void SaveLocalLicenseData()
         {
             clsDebugFunctions.LineOut("SaveLocalLicenseData");
-            tdata.stringcontact = textname.Text.ToString().ToUpper();
-            tdata.stringcompany = textcompany.Text.ToString().ToUpper();
+            tdata.stringcontact = textname.Text.ToUpper();
+            tdata.stringcompany = textcompany.Text.ToUpper();
             tdata.stringphone = textphone.Text.ToUpper();
             tdata.stringfax = textfax.Text.ToUpper();
             tdata.stringemail = textemail.Text.ToUpper();
             tdata.stringlicensecode = textcode.Text.ToUpper();
             // The computer name is always taken from this machine, not from the box on screen.
             // This keeps it consistent with the code check in EnterLicenseCode.
-            tdata.stringcomputername = clsApplicationFunctions.GetThisComputerName().ToString();
+            tdata.stringcomputername = clsApplicationFunctions.GetThisComputerName();
             tdata.stringregistrationdate = textdate.Text.ToUpper();
             tdata.stringmailaddress1 = textmailaddress1.Text.ToUpper();
             tdata.stringmailaddress2 = textmailaddress2.Text.ToUpper();
@@ -2467,66 +2467,66 @@ namespace SoldaLin
             // The labels written here are followed by two spaces. buttonpasteregistration_Click
             // searches for the same text with one space and then trims the value, so a pasted
             // request fills the matching boxes. If a label changes here, it must change there too.
-            stringout = "Contact:  " + textname.Text.ToString();
+            stringout = "Contact:  " + textname.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Computer:  " + textcomputer.Text.ToString();
+            stringout = "Computer:  " + textcomputer.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Company:  " + textcompany.Text.ToString();
+            stringout = "Company:  " + textcompany.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Phone:  " + textphone.Text.ToString();
+            stringout = "Phone:  " + textphone.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Fax:  " + textfax.Text.ToString();
+            stringout = "Fax:  " + textfax.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "E-Mail:  " + textemail.Text.ToString();
+            stringout = "E-Mail:  " + textemail.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail Address 1:  " + textmailaddress1.Text.ToString();
+            stringout = "Mail Address 1:  " + textmailaddress1.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail Address 2:  " + textmailaddress2.Text.ToString();
+            stringout = "Mail Address 2:  " + textmailaddress2.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail Address 3:  " + textmailaddress3.Text.ToString();
+            stringout = "Mail Address 3:  " + textmailaddress3.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail City:  " + textmailcity.Text.ToString();
+            stringout = "Mail City:  " + textmailcity.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail State (Region):  " + textmailstate.Text.ToString();
+            stringout = "Mail State (Region):  " + textmailstate.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail Zip (Postal Code):  " + textmailzip.Text.ToString();
+            stringout = "Mail Zip (Postal Code):  " + textmailzip.Text;
             WriteStringToFile(stringout, sw);
 
-            stringout = "Mail Country:  " + textmailcountry.Text.ToString();
+            stringout = "Mail Country:  " + textmailcountry.Text;
             WriteStringToFile(stringout, sw);
 
             if (checkaddress.Checked == false)
             {
-                stringout = "Ship Address 1:  " + textshipaddress1.Text.ToString();
+                stringout = "Ship Address 1:  " + textshipaddress1.Text;
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Ship Address 2:  " + textshipaddress2.Text.ToString();
+                stringout = "Ship Address 2:  " + textshipaddress2.Text;
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Ship Address 3:  " + textshipaddress3.Text.ToString();
+                stringout = "Ship Address 3:  " + textshipaddress3.Text;
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Ship City:  " + textshipcity.Text.ToString();
+                stringout = "Ship City:  " + textshipcity.Text;
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Ship State (Region):  " + textshipstate.Text.ToString();
+                stringout = "Ship State (Region):  " + textshipstate.Text;
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Ship Zip (Postal Code):  " + textshipzip.Text.ToString();
+                stringout = "Ship Zip (Postal Code):  " + textshipzip.Text;
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Ship Country:  " + textshipcountry.Text.ToString();
+                stringout = "Ship Country:  " + textshipcountry.Text;
                 WriteStringToFile(stringout, sw);
             }
             else
@@ -2556,7 +2556,7 @@ namespace SoldaLin
 
             if (boolforregadmin == true)
             {
-                stringout = "Approved By:  " + textapproved.Text.ToString();
+                stringout = "Approved By:  " + textapproved.Text;
                 WriteStringToFile(stringout, sw);
 
                 stringout = "Registration Date:  " + System.DateTime.Now.ToString();
@@ -2565,7 +2565,7 @@ namespace SoldaLin
                 stringout = "****************************";
                 WriteStringToFile(stringout, sw);
 
-                stringout = "License Code:  " + textcode.Text.ToString();
+                stringout = "License Code:  " + textcode.Text;
                 WriteStringToFile(stringout, sw);
 
                 stringout = "****************************";
@@ -2633,7 +2633,7 @@ namespace SoldaLin
                 stringout = "Northfield Software Supply";
                 WriteStringToFile(stringout, sw);
 
-                stringout = "Attn: " + stringproduct.ToString() + " Registration";
+                stringout = "Attn: " + stringproduct + " Registration";
                 WriteStringToFile(stringout, sw);
 
                 stringout = "PO Box 100";
@@ -2654,7 +2654,7 @@ namespace SoldaLin
                 stringout = "or if you need any additional information regarding the";
                 WriteStringToFile(stringout, sw);
 
-                stringout = stringproduct.ToString() + " Registration.";
+                stringout = stringproduct + " Registration.";
                 WriteStringToFile(stringout, sw);
             }
 
@@ -2761,7 +2761,7 @@ namespace SoldaLin
                         stringfromemail = "sddatabase@vendor.example";
                         // When sending a license, the customer address is taken from the e-mail
                         // box on screen. The entered address is not checked for format.
-                        stringtoemail = textemail.Text.ToString();
+                        stringtoemail = textemail.Text;
                         stringsubject = stringproduct + " License";
 
                         if (cregistration.SendLicenseEMail(stringfromemail, stringtoemail, stringsubject, stringbody))
@@ -2790,9 +2790,9 @@ namespace SoldaLin
                     {
                         // A customer request is sent with the customer's own typed address as the
                         // sender.
-                        stringfromemail = textemail.Text.ToString();
+                        stringfromemail = textemail.Text;
                         stringtoemail = "sddatabase@vendor.example";
-                        stringsubject = stringproduct + " Registration - " + textname.Text.ToString() + " (" + textcompany.Text.ToString() + ")";
+                        stringsubject = stringproduct + " Registration - " + textname.Text + " (" + textcompany.Text + ")";
                         if (cregistration.SendLicenseEMail(stringfromemail, stringtoemail, stringsubject, stringbody))
                         {
                             clsDebugFunctions.MsgOut("Send License EMail", "Your " + stringproduct + " Registration e-mail has been sent successfully.");
@@ -2809,7 +2809,7 @@ namespace SoldaLin
                     {
                         // send it to customer
                         stringfromemail = "roadwarrior@vendor.example";
-                        stringtoemail = textemail.Text.ToString();
+                        stringtoemail = textemail.Text;
                         stringsubject = stringproduct + " License";
 
                         if (cregistration.SendLicenseEMail(stringfromemail, stringtoemail, stringsubject, stringbody))
@@ -2833,9 +2833,9 @@ namespace SoldaLin
                     }
                     else // customer
                     {
-                        stringfromemail = textemail.Text.ToString();
+                        stringfromemail = textemail.Text;
                         stringtoemail = "roadwarrior@vendor.example";
-                        stringsubject = stringproduct + " Registration - " + textname.Text.ToString() + " (" + textcompany.Text.ToString() + ")";
+                        stringsubject = stringproduct + " Registration - " + textname.Text + " (" + textcompany.Text + ")";
                         if (cregistration.SendLicenseEMail(stringfromemail, stringtoemail, stringsubject, stringbody))
                         {
                             clsDebugFunctions.MsgOut("Send License EMail", "Your " + stringproduct + " Registration e-mail has been sent successfully.");
