@@ -914,7 +914,6 @@ namespace SoldaLin
             // date boxes can be edited. The regular user's view keeps them read-only.
             DisplayRegAdminControls(cregistration.IsRegAdmin());
             EnableRegistrationControls();
-            bool boolregadmin = cregistration.IsRegAdmin();
 
             SetFormCaption();
             // The screen is cleared before loading, so no leftover designer text is shown.
@@ -1144,7 +1143,7 @@ namespace SoldaLin
         }
 
         //---------------------------------------------------------------------------------------
-        //   F U N C T I O N     NAME: EnableRegistartionControls
+        //   F U N C T I O N     NAME: EnableRegistrationControls
         // DESCRIPTION: 
         //---------------------------------------------------------------------------------------
         //    INPUT:
@@ -1554,7 +1553,7 @@ namespace SoldaLin
         }
 
         //---------------------------------------------------------------------------------------
-        //   F U N C T I O N     NAME: DispalyScreenFromDataReader
+        //   F U N C T I O N     NAME: DisplayScreenFromDataReader
         // DESCRIPTION: 
         //---------------------------------------------------------------------------------------
         //    INPUT:
@@ -2686,7 +2685,6 @@ namespace SoldaLin
         //---------------------------------------------------------------------------------------
         private void PrintLicense(string stringfile)
         {
-            string pathName = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             // The reader and font are kept in fields because printDocument1_PrintPage draws from
             // them on each page. They must be set before Print is called.
             srprint = new StreamReader(stringfile);
@@ -3262,10 +3260,7 @@ namespace SoldaLin
                 {
                     string stringsource = "";
                     string stringtest = "";
-                    string stringnr = stringcurrentline.Replace("\r", "");
-                    string stringnn = stringnr.Replace("\n", "");
-                    string stringnt = stringnn.Replace("\n", "");
-                    string stringtr = stringnt.Trim();
+                    string stringtr = stringcurrentline.Replace("\n", "").Trim();
                     if (stringtr.Length > 0)
                     {
                         clsDebugFunctions.LineOut(stringtr);
