@@ -389,8 +389,7 @@ namespace SoldaLin
 			}
 			catch (Exception ex)
 			{
-				string stringTargetedPort = "";
-				stringTargetedPort = "Error Opening Port " + sspport.PortName.ToString();
+				string stringTargetedPort = "Error Opening Port " + sspport.PortName;
 				clsDebugFunctions.LineOut("OpenSerialPort() " + stringTargetedPort, ex);
 				throw;
 			}
@@ -416,8 +415,7 @@ namespace SoldaLin
 			}
 			catch (Exception ex)
 			{
-				string stringTargetedPort = "";
-				stringTargetedPort = "Error Closing Port " + sspport.PortName.ToString();
+				string stringTargetedPort = "Error Closing Port " + sspport.PortName;
 				clsDebugFunctions.LineOut("CloseSerialPort() " + stringTargetedPort, ex);
 			}
 		}
@@ -880,7 +878,7 @@ namespace SoldaLin
         private void comboBoxCMDfilename_KeyDown(object sender, KeyEventArgs e)
         {
                 // Enter in the file box runs the file, the same as pressing Run.
-                if ((e.KeyValue == 13))
+                if ((e.KeyCode == Keys.Enter))
  			   {
 				   buttonrun_Click(null, null);
 			   }
@@ -902,7 +900,6 @@ namespace SoldaLin
 		public bool CheckForApplicationUpdate(bool boolsilent, string stringversionfile, string stringinstallfile, ref bool boolshutdownprogram)
 		{
 			bool boolretval = false;
-			string stringurl = stringversionfile;
 			System.Net.HttpWebResponse objResponse = null;
 			try
 			{
@@ -912,7 +909,7 @@ namespace SoldaLin
 
 				this.Refresh();
 
-				var objUri = new Uri(stringurl);
+				var objUri = new Uri(stringversionfile);
 				var objRequest = System.Net.WebRequest.Create(objUri);
 				objRequest.Credentials = System.Net.CredentialCache.DefaultCredentials;
 
@@ -937,8 +934,7 @@ namespace SoldaLin
 				}
 
 				//.. it did.  so build a string of the result
-				Stream objStream;
-				objStream = objResponse.GetResponseStream();
+				Stream objStream = objResponse.GetResponseStream();
 
                 var objReader = new StreamReader(objStream);
                 string stringremoteversion = objReader.ReadToEnd();
@@ -980,8 +976,7 @@ namespace SoldaLin
 
                 if ((boolupdateavailable == true && boolsilent == false))
                 {
-                    string strargument = "";
-                    strargument = "There is a newer version of the application available - do you want to download and install it at this time?" 
+                    string strargument = "There is a newer version of the application available - do you want to download and install it at this time?" 
 						+ "\r\n\r\nFollow the prompts in the web browser as necessary to download and install the updated application."
                         + "  A reboot may be necessary if files to be updated are in use during the install.";
 
@@ -1104,9 +1099,7 @@ namespace SoldaLin
         private void ComboBoxSetListFromStringItems(ComboBox cbolist, string stringcsvitemlist)
         {
             cbolist.Items.Clear();
-            string stringlistitem = stringcsvitemlist;
-            string[] stringlistof;
-            stringlistof = stringlistitem.Split(',');
+            string[] stringlistof = stringcsvitemlist.Split(',');
             // Loads at most the first 30 entries (indexes 0 to 29) and skips blank ones, so an
             // empty string gives an empty list.
             int intmaxdepth = 29;
