@@ -76,7 +76,7 @@ namespace SoldaLin
         private System.Windows.Forms.TextBox textapproved;
         private System.Windows.Forms.Label labelapproved;
         private System.Drawing.Printing.PrintDocument printDocument1;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelcustomerid;
         private System.Windows.Forms.TextBox textcustomerid;
         private System.Windows.Forms.Button buttonupdate;
         private System.Windows.Forms.Button buttonpasteregistration;
@@ -144,7 +144,7 @@ namespace SoldaLin
 
 
         //---------------------------------------------------------------------------------------
-        //   F U N C T I O N     NAME: InitializeComponents
+        //   F U N C T I O N     NAME: InitializeComponent
         // DESCRIPTION: c#
         //---------------------------------------------------------------------------------------
         //---------------------------------------------------------------------------------------
@@ -211,7 +211,7 @@ namespace SoldaLin
             this.textapproved = new System.Windows.Forms.TextBox();
             this.labelapproved = new System.Windows.Forms.Label();
             this.printDocument1 = new System.Drawing.Printing.PrintDocument();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelcustomerid = new System.Windows.Forms.Label();
             this.textcustomerid = new System.Windows.Forms.TextBox();
             this.buttonupdate = new System.Windows.Forms.Button();
             this.buttonpasteregistration = new System.Windows.Forms.Button();
@@ -751,14 +751,14 @@ namespace SoldaLin
             this.printDocument1.EndPrint += new System.Drawing.Printing.PrintEventHandler(this.printDocument1_EndPrint);
             this.printDocument1.BeginPrint += new System.Drawing.Printing.PrintEventHandler(this.printDocument1_BeginPrint);
             // 
-            // label1
+            // labelcustomerid
             // 
-            this.label1.Location = new System.Drawing.Point(10, 38);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(116, 20);
-            this.label1.TabIndex = 74;
-            this.label1.Text = "Customer ID:";
-            this.label1.Visible = false;
+            this.labelcustomerid.Location = new System.Drawing.Point(10, 38);
+            this.labelcustomerid.Name = "labelcustomerid";
+            this.labelcustomerid.Size = new System.Drawing.Size(116, 20);
+            this.labelcustomerid.TabIndex = 74;
+            this.labelcustomerid.Text = "Customer ID:";
+            this.labelcustomerid.Visible = false;
             // 
             // textcustomerid
             // 
@@ -807,7 +807,7 @@ namespace SoldaLin
             this.ClientSize = new System.Drawing.Size(624, 388);
             this.Controls.Add(this.buttonpasteregistration);
             this.Controls.Add(this.buttonupdate);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelcustomerid);
             this.Controls.Add(this.textcustomerid);
             this.Controls.Add(this.textapproved);
             this.Controls.Add(this.labelapproved);
